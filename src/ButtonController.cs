@@ -412,14 +412,14 @@ public class ButtonController : InputBase
 			WormTouch();
 			break;
 
-		// NextCharacter passes false and PrevCharacter passes true. The flag goes unchanged to
+		// NextCharacter passes true and PrevCharacter passes false. The flag goes unchanged to
 		// MenuController.
 		case Button.NextCharacter:
-			ChangeCharacter(false);
+			ChangeCharacter(true);
 			break;
 
 		case Button.PrevCharacter:
-			ChangeCharacter(true);
+			ChangeCharacter(false);
 			break;
 
 		// The Baby selection sets mode false. CharacterSelectMenuPro sets it true.

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class HeadAnimationScript : MonoBehaviour {
+public class MouthAnimationScript : MonoBehaviour {
 
 	bool jump = false;
 	bool lough = false;

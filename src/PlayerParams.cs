@@ -200,7 +200,7 @@ public class PlayerParams : MonoBehaviour {
         if (opponent && !inactive)
         {
             //AI players
-            if (Playground2Controller.Instance.RaceStarted())
+            if (Playground2Controller.Instance.IsRaceStarted())
             {
                 if (velocityChange)
                 {

@@ -47,7 +47,7 @@ public partial class WeatherController : MonoBehaviour
     public LocationManager.LocationData location_data;
     public WeatherConditions Weather;
     public WeatherConditions ActualWeather;
-    bool actual;
+    bool actual = true;
     bool randomised, randomise;
     public bool DemoTimelapse;
     [Range(0f, 0.5f)] public float Timelapse_speed;
@@ -271,7 +271,7 @@ public partial class WeatherController : MonoBehaviour
         }
 
         index = Snow.IndexOf(recievedWeatherID);
-        if (index >= 0) return WeatherConditions.Clear;
+        if (index >= 0) return WeatherConditions.Snow;
 
         index = Thunder.IndexOf(recievedWeatherID);
         if (index >= 0) return WeatherConditions.Thunderstorm;
