@@ -14,12 +14,10 @@ namespace Spine
 	{
 		public float TimeScale = 1;
 		public string current;
-		public bool loop;
 
 		public void SetAnimation(int trackIndex, string animationName, bool loop)
 		{
 			current = animationName;
-			this.loop = loop;
 		}
 	}
 }
