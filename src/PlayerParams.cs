@@ -352,6 +352,10 @@ public class PlayerParams : MonoBehaviour {
                 motortmp.maxMotorTorque = Playground2Controller.Instance.GetMode() ? 12f : 
                     (opponent ? UnityEngine.Random.Range(11.5f, 12.5f) : 12f) ;
             }
+            foreach (HingeJoint2D item in Motors)
+            {
+                item.motor = motortmp;
+            }
 
 
 
@@ -514,7 +518,7 @@ public class PlayerParams : MonoBehaviour {
         RaycastHit2D hit = Physics2D.Raycast(playerTransform.position, -Vector2.up, distToGround, (int)Ground);
         distance = hit.point.y - playerTransform.position.y;
 
-        if(distance > -2f)
+        if(hit.collider && distance > -2f)
         {
             rigidbody_component.constraints = RigidbodyConstraints2D.None;
         }
@@ -572,7 +576,7 @@ public class PlayerParams : MonoBehaviour {
         {
             if (playerTransform.position.x < Playground2Controller.Instance.FinishF.position.x - 15f)
             {
-                Jump(UnityEngine.Random.Range(-1, 1));
+                Jump(UnityEngine.Random.Range(-1f, 1f));
 
                 if (random)
                 {
@@ -601,7 +605,7 @@ public class PlayerParams : MonoBehaviour {
     /// </summary>
     public void Release()
     {
-        if (!inactive)
+        if (!inactive && SpriteOrderer != null)
         {
             SpriteOrderer.ChangeOrder(opponent, true);
         }

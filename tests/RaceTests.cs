@@ -25,6 +25,7 @@ public class RaceTests
 		Assert.True(race.IsRaceStarted());
 		Assert.Equal(111, player.SpriteOrderer.sprites[0].sortingOrder);
 		Assert.Equal(10, opponent.SpriteOrderer.sprites[0].sortingOrder);
+		Assert.Equal(12, player.Motors[0].motor.maxMotorTorque);
 		Play.Run("frames 60");
 		Assert.Equal(3.5f, Velocity(player).x, 3);
 		Assert.Equal(WeatherController.Instance.WeatherData.GetTrafficLights(), player.bike_lights.color.a, 3);
@@ -38,6 +39,7 @@ public class RaceTests
 		}
 		Assert.Equal(player.transform.position.x, race.ActionCam.position.x);
 
+		Play.Get<PlayerParams>("Rider2").SpriteOrderer = null;
 		Play.Run("tap RaceMenu");
 		Assert.Equal(11, player.SpriteOrderer.sprites[0].sortingOrder);
 	}
