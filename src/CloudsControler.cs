@@ -30,6 +30,7 @@ public class CloudsControler : MonoBehaviour {
     float ScreenHalfWidth;    
     float SavedSunIntensity;
     bool Shadow;
+    bool ShadowEnabled;
 
     Vector2 CloudsScale;
 
@@ -67,10 +68,11 @@ public class CloudsControler : MonoBehaviour {
         SetCloudsParams(Color.white, Vector2.one, true);
     }
     public void SetCloudsParams(Color col, Vector2 scale, bool shadow, float transitionTime = 0) {
-        if(CloudsColor != col) {
+        if(CloudsColor != col || CloudsScale != scale || ShadowEnabled != shadow) {
             CloudsColor = col;
             CloudsScale = scale;
-            Shadow = shadow;
+            Shadow = ShadowEnabled = shadow;
+            if(SunSeq != null) SunSeq.Kill();
             tmpCol = CloudsColor;
             for(int i = 0; i < Clouds_Renderer.Length; i++) {            
                 ColorClouds(i, transitionTime);
@@ -101,7 +103,7 @@ public class CloudsControler : MonoBehaviour {
             SavedSunIntensity = GeneralLight.intensity;
             SunSeq = DOTween.Sequence();
             SunSeq.Append(GeneralLight.DOIntensity(Random.Range(SavedSunIntensity * 0.65f,     SavedSunIntensity * 0.8f), Random.Range(4,6)));
-            SunSeq.Append(GeneralLight.DOIntensity(Random.Range(SavedSunIntensity  * 0.9f,    SavedSunIntensity), Random.Range(4,6)));
+            SunSeq.Append(GeneralLight.DOIntensity(SavedSunIntensity, Random.Range(4,6)));
             SunSeq.AppendInterval(Random.Range(0.5f, 1f));
             SunSeq.OnComplete(()=> Shadow = true);
         }       

@@ -193,6 +193,7 @@ public partial class WeatherController : MonoBehaviour
         Sun_obj.gameObject.SetActive(Sun.enabled);
     }
     public TimePeriod GetTimePeriod(float hour, float minutes) {
+        hour += minutes;
         if(hour >= EarlyInTheMorning.start && hour < EarlyInTheMorning.end) {
             return TimePeriod.EarlyInTheMorning;
         }
@@ -254,6 +255,7 @@ public partial class WeatherController : MonoBehaviour
         else {
             Weather = RecoverWeatherID(www.text);
         }
+        www.Dispose();
     }
     WeatherConditions RecoverWeatherID(string www) {
         SimpleJSON.JSONNode main = SimpleJSON.JSON.Parse(www);

@@ -108,6 +108,8 @@ public class WeatherTests
 		Assert.Equal(WeatherController.TimePeriod.EarlyInTheMorning, Weather.GetTimePeriod(4.5f, 0));
 		Assert.Equal(WeatherController.TimePeriod.Twilight, Weather.GetTimePeriod(21, 0));
 		Assert.Equal(WeatherController.TimePeriod.Night, Weather.GetTimePeriod(2, 0));
+		Assert.Equal(WeatherController.TimePeriod.EarlyInTheMorning, Weather.GetTimePeriod(4, 0.75f));
+		Assert.Equal(WeatherController.TimePeriod.Night, Weather.GetTimePeriod(21, 0.75f));
 
 		Weather.UpdateWeatherConditions(6, 0, false);
 		float morning = Weather.Sun_obj.localPosition.y;
@@ -168,6 +170,30 @@ public class WeatherTests
 		Color rain = new Color32(90, 130, 145, 255);
 		Assert.All(all, o => Assert.Equal(rain.b, o.GetComponent<SpriteRenderer>().color.b, 3));
 		Assert.All(all, o => Assert.InRange(o.transform.localScale.x, 1.2f, 1.5f));
+	}
+
+	[Fact]
+	public void CloudShadowsGiveTheSunBackUntilTheEveningTurnsThemOff()
+	{
+		Play.Start();
+		Weather.Weather = WeatherController.WeatherConditions.Clear;
+		Play.Run("tap Play");
+		Weather.UpdateWeatherConditions(18.5f, 0, false);
+		Weather.UpdateWeatherConditions(12, 0, false);
+		Light light = Play.Get<Light>("GeneralLight");
+		for (int cycle = 0; cycle < 2; cycle++)
+		{
+			Play.Until(() => light.intensity < 0.79f);
+			Play.Until(() => Math.Abs(light.intensity - 0.8f) < 1e-4f);
+		}
+
+		Play.Until(() => light.intensity < 0.79f);
+		Weather.UpdateWeatherConditions(18.5f, 0, false);
+		for (int i = 0; i < 1800; i++)
+		{
+			Play.Run("frames 1");
+			Assert.Equal(0.6f * 0.8f, light.intensity, 4);
+		}
 	}
 
 	[Fact]
