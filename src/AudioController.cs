@@ -115,7 +115,7 @@ public static class AudioController
 			if (pause) {
 				source.Pause ();
 			} else if (enabled) {
-				source.Play ();
+				source.UnPause ();
 			}
 
 

@@ -28,6 +28,7 @@ public class LocationManager : MonoBehaviour
         else {
             RecoverLocation(www.text);
         }
+        www.Dispose();
         WeatherController.Instance.UpdateWeather();
     }
     void RecoverLocation(string www) {

@@ -18,10 +18,12 @@ namespace UnityEngine
 		public bool loop;
 		public float volume = 1;
 		public bool isPlaying;
+		bool paused;
 
-		public void Play() { isPlaying = true; }
-		public void Pause() { isPlaying = false; }
-		public void Stop() { isPlaying = false; }
+		public void Play() { isPlaying = true; paused = false; }
+		public void Pause() { paused = isPlaying; isPlaying = false; }
+		public void UnPause() { isPlaying |= paused; paused = false; }
+		public void Stop() { isPlaying = paused = false; }
 
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
 		{
@@ -92,7 +94,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>An HTTP GET, done when it is made. It follows the HTTP_PROXY setting.</summary>
-	public class WWW
+	public class WWW : IDisposable
 	{
 		public string text, error;
 
@@ -114,6 +116,9 @@ namespace UnityEngine
 				}
 			}
 		}
+
+		/// <summary>Nothing is held: the request was done and its client closed in the constructor.</summary>
+		public void Dispose() { }
 	}
 
 	/// <summary>Kept in a plain text file in the working directory, a key=value line each.</summary>
