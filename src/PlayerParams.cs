@@ -153,7 +153,7 @@ public class PlayerParams : MonoBehaviour {
         {
             var wheel = WheelsT[j];
             Debug.DrawRay(wheel.position, -Vector2.up * groundCheckLength, Color.red);
-            tmpB = tmpB || (Physics2D.Raycast(wheel.position, -Vector2.up, groundCheckLength, (int)Playground2Controller.Instance.GroundLayer).distance > 0f);
+            tmpB = tmpB || (Physics2D.Raycast(wheel.position, -Vector2.up, groundCheckLength, Playground2Controller.Instance.GroundLayer).distance > 0f);
         }
 
         if (!isGrounded && tmpB)
@@ -515,7 +515,7 @@ public class PlayerParams : MonoBehaviour {
     /// </summary>
     public void CheckIfGrounded()
     {
-        RaycastHit2D hit = Physics2D.Raycast(playerTransform.position, -Vector2.up, distToGround, (int)Ground);
+        RaycastHit2D hit = Physics2D.Raycast(playerTransform.position, -Vector2.up, distToGround, Ground);
         distance = hit.point.y - playerTransform.position.y;
 
         if(hit.collider && distance > -2f)
@@ -530,7 +530,7 @@ public class PlayerParams : MonoBehaviour {
                 if (rigidbody_component.velocity.y < 0)
                 {
                     Debug.DrawRay(playerTransform.position, -Vector2.up * 1f, Color.cyan);
-                    hit_result = Physics2D.Raycast(playerTransform.position, Vector3.down, 1f, (int)Barriers);
+                    hit_result = Physics2D.Raycast(playerTransform.position, Vector3.down, 1f, Barriers);
                     if (hit_result.collider && hit_result.collider.tag.Equals("Barrier"))
                     {
                         Jump(UnityEngine.Random.value - 0.5f);

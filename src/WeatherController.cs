@@ -214,7 +214,7 @@ public partial class WeatherController : MonoBehaviour
     public void UpdateWeatherConditions(float hour = -1, float minutes = -1, bool random_weather = false) {
         
         if(hour < 0)    hour    = System.DateTime.Now.Hour;
-        if(minutes < 0) minutes = (float)System.DateTime.Now.Minute / 60f;
+        if(minutes < 0) minutes = System.DateTime.Now.Minute / 60f;
         
         WeatherData.SetTimePeriod(GetTimePeriod(hour, minutes));
         WeatherData.SetWeatherConditions(GetWeatherConditions(random_weather));
@@ -260,7 +260,7 @@ public partial class WeatherController : MonoBehaviour
     WeatherConditions RecoverWeatherID(string www) {
         SimpleJSON.JSONNode main = SimpleJSON.JSON.Parse(www);
 
-        string recievedWeatherID = (string)main["weather"][0]["icon"];
+        string recievedWeatherID = main["weather"][0]["icon"];
         int index;
         
         index = Clouds.IndexOf(recievedWeatherID);
